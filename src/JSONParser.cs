@@ -42,7 +42,7 @@ namespace NetduinoApplication1 {
                     // paraNumber is the 1-based position of the token just read.
                     paraNumber++;
                     string parametr = new string(Netduino_para);
-                    parametr = parametr.Trim();
+                    parametr = parametr.Trim('\0');
 
                     // Token 5 is the frequency, 8 the number to configure, and 11 the limit type
                     // ("circle" or "rect"). The type must come before tokens 13 to 16, which read

@@ -304,6 +304,7 @@ namespace NetduinoApplication1
             System.Threading.Thread.Sleep(1000);
 
             serial2.Open();
+            serial2.DataReceived += new SerialDataReceivedEventHandler(serial_DataReceived2);
         }
 
         public static void CheckSMS(object state)

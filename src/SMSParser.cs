@@ -42,18 +42,18 @@ namespace NetduinoApplication1
                     indexx++;
 
                     string txt = new string(tmp);
-                    txt = txt.Trim();
+                    txt = txt.Trim('\0');
 
-                    if (indexx == 3)
+                    if (indexx == 2)
                         sms.Id = txt;
 
-                    if (indexx == 6)
+                    if (indexx == 5)
                         sms.Number = "00" + txt;
 
-                    if (indexx == 14)
+                    if (indexx == 13)
                         sms.Text = txt;
 
-                    if (indexx == 15)
+                    if (indexx == 14)
                         sms.Text = sms.Text + " " + txt;
                 }
                 iterator2++;
