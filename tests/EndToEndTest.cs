@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 public class EndToEndTest
@@ -26,7 +27,7 @@ public class EndToEndTest
 
     // The program with the modem, GPS and server stand-ins, as stubs/start.sh runs them.
     [Fact]
-    public void AnswersSmsPostsLocationsAndAlerts()
+    public async Task AnswersSmsPostsLocationsAndAlerts()
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "stubs", "start.sh"))) root = Path.GetDirectoryName(root);
@@ -60,8 +61,8 @@ public class EndToEndTest
             WaitFor(() => Read(sent).Contains("SMS to 00420777123456: zarizeni mimo vytceny prostor"), tracker, output);
 
             var form = new StringContent("devID=1", Encoding.UTF8, "application/x-www-form-urlencoded");
-            string settings = new HttpClient().PostAsync("http://127.0.0.1:8080/gpstrack/scripts/settings.php", form)
-                .Result.Content.ReadAsStringAsync().Result;
+            var answer = await new HttpClient().PostAsync("http://127.0.0.1:8080/gpstrack/scripts/settings.php", form);
+            string settings = await answer.Content.ReadAsStringAsync();
             Assert.Contains("\"frequence\":\"25\"", settings);
             lock (output) Assert.Contains("pin 55: True", output.ToString());
         }
