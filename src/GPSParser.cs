@@ -104,6 +104,11 @@ namespace NetduinoApplication1
         public static string parseTimeToDB(string[] timeAndDate)
         {
             string toReturn = "";
+            if (Double.Parse(timeAndDate[1]) >= 240000) // parseTime dal hodinu 24 => 00 dalsiho dne
+            {
+                DateTime den = new DateTime(2000 + Int32.Parse(timeAndDate[0].Substring(4, 2)), Int32.Parse(timeAndDate[0].Substring(2, 2)), Int32.Parse(timeAndDate[0].Substring(0, 2))).AddDays(1);
+                timeAndDate = new string[] { den.ToString("ddMMyy"), (Double.Parse(timeAndDate[1]) - 240000).ToString("000000.###") };
+            }
             if (timeAndDate[1].Length > 5)
             {
                 toReturn = "20" + timeAndDate[0][4] + timeAndDate[0][5] + "-" + timeAndDate[0][2] + timeAndDate[0][3] + "-"

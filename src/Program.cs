@@ -20,6 +20,7 @@ namespace NetduinoApplication1
         static private PointModel lastLocation;
 
         static DateTime timee;
+        static object serialLock = new object(); // the modem port (serial) is used by CheckStatus and by the GPS handler, each on its own thread
 
         public static void Main()
         {
@@ -265,42 +266,45 @@ namespace NetduinoApplication1
             serial2.Close();
             System.Threading.Thread.Sleep(10000);
             
-            if (!serial.IsOpen) serial.Open();
-            System.Threading.Thread.Sleep(1000);
+            lock (serialLock)
+            {
+                if (!serial.IsOpen) serial.Open();
+                System.Threading.Thread.Sleep(1000);
             
-            System.Threading.Thread.Sleep(5000);
+                System.Threading.Thread.Sleep(5000);
 
-            settings = null;
-            while (settings == null)
-            {
-                initializationPost();
-            }
-
-            System.Threading.Thread.Sleep(1000);
-
-            ReadSMS2();
-
-            System.Threading.Thread.Sleep(1000);
-
-            if (SMSParser.lastLocation(settings, model))
-            {
-                if (lastLocation != null)
+                settings = null;
+                while (settings == null)
                 {
-                    posliSMS(settings.NumberToConfigure, "posledni poloha: " + lastLocation.Latitude + " " + lastLocation.Longitude);
+                    initializationPost();
                 }
 
-                if (lastLocation == null)
-                    posliSMS(settings.NumberToConfigure, "neznama lokace");
-            }
+                System.Threading.Thread.Sleep(1000);
 
-            if (SMSParser.configureFrequence(settings, model))
-            {
-                settings.Frequence = Int32.Parse(SMSParser.parseValue(model.Text));
-                System.Threading.Thread.Sleep(200);
-                httpPostTimeout();
-            }
+                ReadSMS2();
 
-            serial.Close();
+                System.Threading.Thread.Sleep(1000);
+
+                if (SMSParser.lastLocation(settings, model))
+                {
+                    if (lastLocation != null)
+                    {
+                        posliSMS(settings.NumberToConfigure, "posledni poloha: " + lastLocation.Latitude + " " + lastLocation.Longitude);
+                    }
+
+                    if (lastLocation == null)
+                        posliSMS(settings.NumberToConfigure, "neznama lokace");
+                }
+
+                if (SMSParser.configureFrequence(settings, model))
+                {
+                    settings.Frequence = Int32.Parse(SMSParser.parseValue(model.Text));
+                    System.Threading.Thread.Sleep(200);
+                    httpPostTimeout();
+                }
+
+                serial.Close();
+            }
             System.Threading.Thread.Sleep(1000);
 
             serial2.Open();
@@ -464,7 +468,7 @@ namespace NetduinoApplication1
         {
             if (serial2.IsOpen)
             {
-                while (serial2.BytesToRead > 0)
+                while (serial2.IsOpen && serial2.BytesToRead > 0)
                 {
                     try
                     {
@@ -505,21 +509,24 @@ namespace NetduinoApplication1
                                     TimeSpan tst = new TimeSpan(0, 0, settings.Frequence);
                                     if (test >= tst)
                                     {
-                                        if (GPSParser.isOutOfRange(settings, lastLocation))
+                                        lock (serialLock)
                                         {
+                                            if (GPSParser.isOutOfRange(settings, lastLocation))
+                                            {
+                                                if (!serial.IsOpen) serial.Open();
+                                                System.Threading.Thread.Sleep(1000);
+                                                posliSMS(settings.NumberToConfigure, "zarizeni mimo vytceny prostor");
+                                            }
+
                                             if (!serial.IsOpen) serial.Open();
                                             System.Threading.Thread.Sleep(1000);
-                                            posliSMS(settings.NumberToConfigure, "zarizeni mimo vytceny prostor");
-                                        }
-
-                                        if (!serial.IsOpen) serial.Open();
-                                        System.Threading.Thread.Sleep(1000);
                                         
-                                        httpPostLocation(position, timeDB);
+                                            httpPostLocation(position, timeDB);
 
-                                        timee = DateTime.Now;
-                                        System.Threading.Thread.Sleep(1000);
-                                        serial.Close();
+                                            timee = DateTime.Now;
+                                            System.Threading.Thread.Sleep(1000);
+                                            serial.Close();
+                                        }
                                     }
 
                                 }

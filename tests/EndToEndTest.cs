@@ -9,7 +9,7 @@ using Xunit;
 
 public class EndToEndTest
 {
-    static readonly DateTime Deadline = DateTime.Now.AddMinutes(6);
+    static readonly DateTime Deadline = DateTime.Now.AddMinutes(8);
 
     static string Read(string file)
     {
@@ -57,13 +57,23 @@ public class EndToEndTest
             Assert.Matches(@"^1 50\.0800 14\.4200 \d{4}-\d\d-\d\d \d\d:\d\d:\d\d\n", Read(Path.Combine(run, "locations.txt")));
             Assert.Contains("SMS to 00420777123456: neznama lokace", Read(sent));
 
-            File.AppendAllText(inbox, "+420777123456 frekvence 25\n");
+            File.AppendAllText(inbox, "+420777123456 frekvence 2\n");
             WaitFor(() => Read(sent).Contains("SMS to 00420777123456: zarizeni mimo vytceny prostor"), tracker, output);
+
+            // Posts every 2 s overlap the next status check; the tracker must go on posting after it.
+            string serverLog = Path.Combine(run, "server.log");
+            int seen = Read(serverLog).Length;
+            WaitFor(() =>
+            {
+                string log = Read(serverLog);
+                int check = log.IndexOf("settings.php", seen);
+                return check > 0 && log.IndexOf("locationsave.php", check) > 0;
+            }, tracker, output);
 
             var form = new StringContent("devID=1", Encoding.UTF8, "application/x-www-form-urlencoded");
             var answer = await new HttpClient().PostAsync("http://127.0.0.1:8080/gpstrack/scripts/settings.php", form);
             string settings = await answer.Content.ReadAsStringAsync();
-            Assert.Contains("\"frequence\":\"25\"", settings);
+            Assert.Contains("\"frequence\":\"2\"", settings);
             lock (output) Assert.Contains("pin 55: True", output.ToString());
         }
         finally

@@ -99,6 +99,7 @@ public class GPSParserTests
     {
         Assert.Equal("2014-05-20 11:15:30", GPSParser.parseTimeToDB(new[] { "200514", GPSParser.parseTime("101530.00") }));
         Assert.Equal("2014-05-20 09:15:30", GPSParser.parseTimeToDB(new[] { "200514", GPSParser.parseTime("081530.00") }));
+        Assert.Equal("2015-01-01 00:15:30", GPSParser.parseTimeToDB(new[] { "311214", GPSParser.parseTime("231530.00") }));
     }
 
     [Fact]
