@@ -55,7 +55,7 @@ namespace NetduinoApplication1
 
             System.Threading.Thread.Sleep(4000);
 
-            ReadSMS2();
+            ReadUnreadSMS();
             CheckSMS(new object());
             System.Threading.Thread.Sleep(2000);
 
@@ -63,7 +63,7 @@ namespace NetduinoApplication1
             System.Threading.Thread.Sleep(5000);
 
             serial2.Open();
-            serial2.DataReceived += new SerialDataReceivedEventHandler(serial_DataReceived2);
+            serial2.DataReceived += new SerialDataReceivedEventHandler(serial2_DataReceived);
 
             System.Threading.Thread.Sleep(5000);
 
@@ -214,7 +214,7 @@ namespace NetduinoApplication1
 
         #region GPS READ
         //Checking for unread SMS
-        private static void ReadSMS2()
+        private static void ReadUnreadSMS()
         {
             isSMS = true;
             provedPrikaz("AT+CMGF=1", 1000);
@@ -226,7 +226,7 @@ namespace NetduinoApplication1
             provedPrikaz("AT+CMGD=1", 1000);
         }
 
-        private static void HTTPGET2(string[] souradnice)
+        private static void HTTPGetLocation(string[] souradnice)
         {
             string url = "http://tracker.example/gpstrack/scripts/getmethod.php?lat=" +
                         souradnice[0] + "&lon=" + souradnice[1] + "&date=0&devID=1";
@@ -261,7 +261,7 @@ namespace NetduinoApplication1
         #region CHECK METHODS
         public static void CheckStatus(object state)
         {
-            serial2.DataReceived -= new SerialDataReceivedEventHandler(serial_DataReceived2);
+            serial2.DataReceived -= new SerialDataReceivedEventHandler(serial2_DataReceived);
             System.Threading.Thread.Sleep(10000);
             serial2.Close();
             System.Threading.Thread.Sleep(10000);
@@ -281,7 +281,7 @@ namespace NetduinoApplication1
 
                 System.Threading.Thread.Sleep(1000);
 
-                ReadSMS2();
+                ReadUnreadSMS();
 
                 System.Threading.Thread.Sleep(1000);
 
@@ -308,7 +308,7 @@ namespace NetduinoApplication1
             System.Threading.Thread.Sleep(1000);
 
             serial2.Open();
-            serial2.DataReceived += new SerialDataReceivedEventHandler(serial_DataReceived2);
+            serial2.DataReceived += new SerialDataReceivedEventHandler(serial2_DataReceived);
         }
 
         public static void CheckSMS(object state)
@@ -464,7 +464,7 @@ namespace NetduinoApplication1
 
         }
 
-        private static void serial_DataReceived2(object sender, SerialDataReceivedEventArgs e)
+        private static void serial2_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             if (serial2.IsOpen)
             {
@@ -586,7 +586,7 @@ namespace NetduinoApplication1
 
         #region SIGNAL STRENGTH
 
-        private static void signall()
+        private static void signal()
         {
             byte[] atprikaz1 = new byte[100];
 
