@@ -19,7 +19,7 @@ namespace NetduinoApplication1
         static string partOfJSON = "";
         static private PointModel lastLocation;
 
-        static DateTime timee;
+        static DateTime lastPostTime;
         static object serialLock = new object(); // the modem port (serial) is used by CheckStatus and by the GPS handler, each on its own thread
 
         public static void Main()
@@ -51,7 +51,7 @@ namespace NetduinoApplication1
                 initializationPost();
             }
 
-            timee = DateTime.Now;
+            lastPostTime = DateTime.Now;
 
             System.Threading.Thread.Sleep(4000);
 
@@ -70,7 +70,7 @@ namespace NetduinoApplication1
 
             //ledka
             bool state1 = false;
-            bool toggel1 = false;
+            bool backlightOn = false;
             DateTime start = DateTime.Now;
             while (true)
             {
@@ -85,8 +85,8 @@ namespace NetduinoApplication1
 
                 if (!state1)          //pokud je zmacknuto - swichpuje true/false (toggle) 
                 {
-                    toggel1 = !toggel1;
-                    backlight.Write(toggel1);         //zapsani hodnoty do LEDky
+                    backlightOn = !backlightOn;
+                    backlight.Write(backlightOn);         //zapsani hodnoty do LEDky
 
                     do
                     {
@@ -482,7 +482,7 @@ namespace NetduinoApplication1
                         x = System.Text.Encoding.UTF8.GetChars(buff);
                         string input = new string(x);
 
-                        TimeSpan test = DateTime.Now - timee;
+                        TimeSpan sinceLastPost = DateTime.Now - lastPostTime;
 
                         string[] time = new string[2];
                         string[] position = new string[2];
@@ -506,8 +506,8 @@ namespace NetduinoApplication1
 
                                     lastLocation = new PointModel(Double.Parse(position[0]), Double.Parse(position[1]));
 
-                                    TimeSpan tst = new TimeSpan(0, 0, settings.Frequence);
-                                    if (test >= tst)
+                                    TimeSpan frequence = new TimeSpan(0, 0, settings.Frequence);
+                                    if (sinceLastPost >= frequence)
                                     {
                                         lock (serialLock)
                                         {
@@ -523,7 +523,7 @@ namespace NetduinoApplication1
                                         
                                             httpPostLocation(position, timeDB);
 
-                                            timee = DateTime.Now;
+                                            lastPostTime = DateTime.Now;
                                             System.Threading.Thread.Sleep(1000);
                                             serial.Close();
                                         }
