@@ -117,8 +117,7 @@ namespace NetduinoApplication1
             provedPrikaz("AT+QIACT",1000);
 
             provedPrikaz("AT+QHTTPURL=" + url.Length + ",30",1000);
-            byte[] bytesUrl = new byte[url.Length];
-            bytesUrl = Encoding.UTF8.GetBytes(url);
+            byte[] bytesUrl = Encoding.UTF8.GetBytes(url);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
             System.Threading.Thread.Sleep(1000);
@@ -127,7 +126,6 @@ namespace NetduinoApplication1
             serial.Write(atprikaz2, 0, atprikaz2.Length);
 
             provedPrikaz("AT+QHTTPPOST=" + postData.Length + ",50,60");
-            bytesUrl = new byte[postData.Length];
             bytesUrl = Encoding.UTF8.GetBytes(postData);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
@@ -154,8 +152,7 @@ namespace NetduinoApplication1
 
             provedPrikaz("AT+QHTTPURL=" + url.Length + ",30");
             System.Threading.Thread.Sleep(5000);
-            byte[] bytesUrl = new byte[url.Length];
-            bytesUrl = Encoding.UTF8.GetBytes(url);
+            byte[] bytesUrl = Encoding.UTF8.GetBytes(url);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
             System.Threading.Thread.Sleep(1000);
 
@@ -165,7 +162,6 @@ namespace NetduinoApplication1
 
             provedPrikaz("AT+QHTTPPOST=" + postData.Length + ",50,20");
             System.Threading.Thread.Sleep(500);
-            bytesUrl = new byte[postData.Length];
             bytesUrl = Encoding.UTF8.GetBytes(postData);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
@@ -190,8 +186,7 @@ namespace NetduinoApplication1
 
             provedPrikaz("AT+QHTTPURL=" + url.Length + ",30", 1000);
             System.Threading.Thread.Sleep(5000);
-            byte[] bytesUrl = new byte[url.Length];
-            bytesUrl = Encoding.UTF8.GetBytes(url);
+            byte[] bytesUrl = Encoding.UTF8.GetBytes(url);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
             System.Threading.Thread.Sleep(1000);
 
@@ -201,7 +196,6 @@ namespace NetduinoApplication1
 
             provedPrikaz("AT+QHTTPPOST=" + postData.Length + ",50,20");
             System.Threading.Thread.Sleep(1500);
-            bytesUrl = new byte[postData.Length];
             bytesUrl = Encoding.UTF8.GetBytes(postData);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
@@ -239,8 +233,7 @@ namespace NetduinoApplication1
             provedPrikaz("AT+QHTTPURL=" + url.Length + ",30");
 
             System.Threading.Thread.Sleep(5000);
-            byte[] bytesUrl = new byte[url.Length];
-            bytesUrl = Encoding.UTF8.GetBytes(url);
+            byte[] bytesUrl = Encoding.UTF8.GetBytes(url);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
             System.Threading.Thread.Sleep(1000);
@@ -353,8 +346,7 @@ namespace NetduinoApplication1
             provedPrikaz("AT+QHTTPURL=" + url.Length + ",30");
 
             System.Threading.Thread.Sleep(5000);
-            byte[] bytesUrl = new byte[url.Length];
-            bytesUrl = Encoding.UTF8.GetBytes(url);
+            byte[] bytesUrl = Encoding.UTF8.GetBytes(url);
             serial.Write(bytesUrl, 0, bytesUrl.Length);
 
             System.Threading.Thread.Sleep(1000);
@@ -389,13 +381,9 @@ namespace NetduinoApplication1
         {
             if (serial.IsOpen)
             {
-                SerialPort sp = (SerialPort)sender;
-
                 while (serial.BytesToRead > 0)
                 {
                     byte[] buff = new byte[serial.BytesToRead];
-
-                    char[] x = new char[serial.BytesToRead];
 
                     serial.Read(buff, 0, buff.Length);
                     string input;
@@ -406,7 +394,7 @@ namespace NetduinoApplication1
                     }
                     else
                     {
-                        x = System.Text.Encoding.UTF8.GetChars(buff);
+                        char[] x = System.Text.Encoding.UTF8.GetChars(buff);
 
                         input = new string(x);
 
@@ -473,13 +461,12 @@ namespace NetduinoApplication1
                     try
                     {
                         byte[] buff = new byte[serial2.BytesToRead];
-                        char[] x = new char[serial2.BytesToRead];
 
                         serial2.Read(buff, 0, buff.Length);
 
                         Thread.Sleep(200);
 
-                        x = System.Text.Encoding.UTF8.GetChars(buff);
+                        char[] x = System.Text.Encoding.UTF8.GetChars(buff);
                         string input = new string(x);
 
                         TimeSpan sinceLastPost = DateTime.Now - lastPostTime;
@@ -548,8 +535,7 @@ namespace NetduinoApplication1
         #region SMS METHODS
         private static void ReadSMS(string cislo)
         {
-            byte[] atprikaz1 = new byte[512];
-            atprikaz1 = Encoding.UTF8.GetBytes("AT+CMGF=1\r\n");
+            byte[] atprikaz1 = Encoding.UTF8.GetBytes("AT+CMGF=1\r\n");
             serial.Write(atprikaz1, 0, atprikaz1.Length);
             System.Threading.Thread.Sleep(1000);
 
@@ -561,11 +547,9 @@ namespace NetduinoApplication1
 
         private static void posliSMS(string cislo, string text)
         {
-            byte[] atprikaz1 = new byte[70];
-
             if (!serial.IsOpen) return;
 
-            atprikaz1 = Encoding.UTF8.GetBytes("AT+CMGF=1\r\n");
+            byte[] atprikaz1 = Encoding.UTF8.GetBytes("AT+CMGF=1\r\n");
             serial.Write(atprikaz1, 0, atprikaz1.Length);
             System.Threading.Thread.Sleep(1000);
 
@@ -588,25 +572,21 @@ namespace NetduinoApplication1
 
         private static void signal()
         {
-            byte[] atprikaz1 = new byte[100];
-
-            atprikaz1 = Encoding.UTF8.GetBytes("AT+CSQ\r\n");
+            byte[] atprikaz1 = Encoding.UTF8.GetBytes("AT+CSQ\r\n");
             serial.Write(atprikaz1, 0, atprikaz1.Length);
             System.Threading.Thread.Sleep(1000);
         }
 
         private static void getPripojeno()
         {
-            byte[] atprikaz1 = new byte[100];
-            atprikaz1 = Encoding.UTF8.GetBytes("AT+CGATT?\r\n");
+            byte[] atprikaz1 = Encoding.UTF8.GetBytes("AT+CGATT?\r\n");
             serial.Write(atprikaz1, 0, atprikaz1.Length);
             System.Threading.Thread.Sleep(1000);
         }
 
         private static void gprsPokus()
         {
-            byte[] atprikaz1 = new byte[100];
-            atprikaz1 = Encoding.UTF8.GetBytes("AT+CGATT=1\r\n");
+            byte[] atprikaz1 = Encoding.UTF8.GetBytes("AT+CGATT=1\r\n");
             serial.Write(atprikaz1, 0, atprikaz1.Length);
             System.Threading.Thread.Sleep(1000);
         }
@@ -616,8 +596,7 @@ namespace NetduinoApplication1
         {
             if (!serial.IsOpen) return;
 
-            byte[] atprikaz = new byte[100];
-            atprikaz = Encoding.UTF8.GetBytes(atPrikaz + "\r\n");
+            byte[] atprikaz = Encoding.UTF8.GetBytes(atPrikaz + "\r\n");
             serial.Write(atprikaz, 0, atprikaz.Length);
             System.Threading.Thread.Sleep(sleep);
         }
