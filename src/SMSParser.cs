@@ -8,12 +8,11 @@ namespace NetduinoApplication1
         {
             SMSModel sms = new SMSModel();
             char[] chars = input.ToCharArray();
-            PointModel[] locations = new PointModel[2];
 
             int iterator1 = 0;
             int iterator2 = 0;
             int iterator3 = 0;
-            int indexx = 0;
+            int tokenNumber = 0;
 
             while (iterator2 != chars.Length)
             {
@@ -39,21 +38,21 @@ namespace NetduinoApplication1
                             (chars[iterator1] >= 'a' && chars[iterator1] <= 'z') || chars[iterator1] == '.');
 
                     iterator3 = 0;
-                    indexx++;
+                    tokenNumber++;
 
                     string txt = new string(tmp);
                     txt = txt.Trim('\0');
 
-                    if (indexx == 2)
+                    if (tokenNumber == 2)
                         sms.Id = txt;
 
-                    if (indexx == 5)
+                    if (tokenNumber == 5)
                         sms.Number = "00" + txt;
 
-                    if (indexx == 13)
+                    if (tokenNumber == 13)
                         sms.Text = txt;
 
-                    if (indexx == 14)
+                    if (tokenNumber == 14)
                         sms.Text = sms.Text + " " + txt;
                 }
                 iterator2++;
@@ -64,9 +63,9 @@ namespace NetduinoApplication1
             return sms;
         }
 
-        public static bool lastLocation(DeviceSettingsModel settigs, SMSModel sms)
+        public static bool lastLocation(DeviceSettingsModel settings, SMSModel sms)
         {
-            if (settigs.NumberToConfigure.Equals(sms.Number))
+            if (settings.NumberToConfigure.Equals(sms.Number))
             {
                 try
                 {
@@ -77,9 +76,9 @@ namespace NetduinoApplication1
             return false;
         }
 
-        public static bool configureFrequence(DeviceSettingsModel settigs, SMSModel sms)
+        public static bool configureFrequence(DeviceSettingsModel settings, SMSModel sms)
         {
-            if (settigs.NumberToConfigure.Equals(sms.Number))
+            if (settings.NumberToConfigure.Equals(sms.Number))
             {
 
                 String firstPart = "";
@@ -98,11 +97,9 @@ namespace NetduinoApplication1
 
         public static string parseValue(string sms)
         {
-            string teess = sms;
+            string[] words = sms.Split(' ');
 
-            string[] airports = teess.Split(' ');
-
-            return airports[1];
+            return words[1];
         }
     }
 }
