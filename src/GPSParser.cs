@@ -78,11 +78,8 @@ namespace NetduinoApplication1
         public static string[] Souradnice(string[] input)
         {
             string[] sour = new string[2];
-            double[] souraday = new double[2];
-            souraday[0] = GpsEncodingToDegrees(input[0]);
-            souraday[1] = GpsEncodingToDegrees(input[1]);
-            sour[0] = souraday[0].ToString("f4");
-            sour[1] = souraday[1].ToString("f4");
+            sour[0] = GpsEncodingToDegrees(input[0]).ToString("f4");
+            sour[1] = GpsEncodingToDegrees(input[1]).ToString("f4");
             return sour;
         }
         static double GpsEncodingToDegrees(string gpsencoding)
