@@ -30,18 +30,18 @@ namespace NetduinoApplication1 {
             // Keys and values are both counted, starting at 1.
             while (count != para.Length) {
                 if ((para[count] >= '0' && para[count] <= '9') || (para[count] >= 'A' && para[count] <= 'Z') || (para[count] >= 'a' && para[count] <= 'z')) {
-                    char[] Netduino_para = new char[para.Length - count];
+                    char[] parametrChars = new char[para.Length - count];
                     j = count;
 
                     while (j < para.Length && ((para[j] >= '0' && para[j] <= '9') || (para[j] >= 'A' && para[j] <= 'Z') || (para[j] >= 'a' && para[j] <= 'z') || para[j] == '.')) {
-                        Netduino_para[m] = para[j];
+                        parametrChars[m] = para[j];
                         m++;
                         j++;
                     }
                     m = 0;
                     // paraNumber is the 1-based position of the token just read.
                     paraNumber++;
-                    string parametr = new string(Netduino_para);
+                    string parametr = new string(parametrChars);
                     parametr = parametr.Trim('\0');
 
                     // Token 5 is the frequency, 8 the number to configure, and 11 the limit type
